@@ -1,0 +1,11 @@
+using System;
+
+namespace H.Games.BendyRoad.Configs
+{
+    [Serializable]
+    public class PlatformConfig
+    {
+        public int Length;
+        public float Weight;
+    }
+}

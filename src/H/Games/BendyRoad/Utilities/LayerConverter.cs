@@ -1,0 +1,41 @@
+using H.Games.BendyRoad.Enums;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace H.Games.BendyRoad.Utilities
+{
+    /// <summary>
+    /// Maps each LayerType to the Unity layer of the same name.
+    /// </summary>
+    public static class LayerConverter
+    {
+        private static Dictionary<LayerType, int> layerMasks;
+        
+        /// <summary>
+        /// Built lazily on first lookup; each enum name must match a layer name in the project.
+        /// </summary>
+        private static void InitializeLayerMasks()
+        {
+            layerMasks = new Dictionary<LayerType, int>();
+            foreach (var value in Enum.GetValues(typeof(LayerType)))
+            {
+                layerMasks.Add((LayerType)value, LayerMask.NameToLayer(value.ToString()));
+            }
+        }
+        
+        public static int GetLayerId(LayerType type)
+        {
+            if (layerMasks == null)
+                InitializeLayerMasks();
+
+            return layerMasks[type];
+        }
+
+        public static int GetLayerMask(LayerType type)
+        {
+            // Layer 8 gives mask 256.
+            return 1 << GetLayerId(type);
+        }
+    }
+}

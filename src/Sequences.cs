@@ -1,0 +1,24 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class Sequences : MonoBehaviour
+{
+    public Transform target;
+
+    private void Start()
+    {
+        Sequence mySequence = DOTween.Sequence();
+
+        mySequence.Append(target.DOMoveY(2, 1));
+
+        mySequence.Join(target.DORotate(new Vector3(0, 135, 0), 1, RotateMode.Fast));
+
+        mySequence.Append(target.DOScaleY(0.2f, 1));
+
+        // Inserted at 0 with the 2 s built so far, so the X move spans both steps.
+        mySequence.Insert(0, target.DOMoveX(4, mySequence.Duration()).SetRelative());
+
+        // Yoyo with 4 loops plays forward, back, forward, back.
+        mySequence.SetLoops(4, LoopType.Yoyo);
+    }
+}
