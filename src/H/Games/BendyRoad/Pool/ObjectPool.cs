@@ -57,6 +57,8 @@ namespace H.Games.BendyRoad.Pool
 			return component;
 		}
 
+		public GameObject Spawn(GameObject prefab) => Spawn<GameObject>(prefab);
+
 		public void Despawn(GameObject target)
 		{
 			var obj = target;

@@ -1,0 +1,8 @@
+namespace H.Games.BendyRoad.Enums
+{
+    public enum MovementDirection
+    {
+        Left,
+        Right
+    }
+}
