@@ -79,11 +79,9 @@ namespace UnityEngine
         /// <summary>Unloads the scene: every object is destroyed and time starts again.</summary>
         public static void Reset()
         {
-            foreach (var go in Engine.objects.ToArray())
-            {
-                if (go.transform.parent == null)
-                    Engine.Destroy(go, true);
-            }
+            var roots = Engine.objects.FindAll(go => go.transform.parent == null);
+            roots.ForEach(go => go.SetActive(false));
+            roots.ForEach(go => Engine.Destroy(go, true));
             Engine.coroutines.Clear();
             Engine.destroyQueue.Clear();
             Physics.overlaps.Clear();

@@ -137,6 +137,7 @@ namespace H.Games.BendyRoad.Controllers
             }
             
             Player.OnGameplayStart();
+            CameraFollowBehaviour.Instance.SetTarget(Player.transform);
             TutorialController.Instance.Hide(Vector3.zero);
             IsInGameplay = true;
         }
