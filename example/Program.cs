@@ -86,7 +86,8 @@ namespace BendyRoad.Example
                     break;
                 case "pause":
                 case "resume":
-                    HApi.Gameplay.Pause(words[0] == "pause");
+                    if (!HApi.Gameplay.Pause(words[0] == "pause"))
+                        Console.WriteLine("already " + (words[0] == "pause" ? "paused" : "running"));
                     game.Step();
                     break;
                 case "continue":

@@ -59,7 +59,7 @@ namespace HFramework.API
         {
             OnGamePause = null;
             OnGameContinue = null;
-            IsPlaying = IsLost = false;
+            IsPlaying = IsLost = IsPaused = false;
             CurrentScore = 0;
             LastSfx = null;
         }
@@ -84,8 +84,17 @@ namespace HFramework.API
 
         public int GetBestScore() => PlayerPrefs.GetInt(BEST_SCORE_PREF, 0);
 
-        /// <summary>For the host: the SDK's pause button and its resume.</summary>
-        public void Pause(bool paused) => OnGamePause?.Invoke(paused);
+        public bool IsPaused { get; private set; }
+
+        /// <summary>For the host: the SDK's pause button and its resume; false when nothing changes.</summary>
+        public bool Pause(bool paused)
+        {
+            if (IsPaused == paused)
+                return false;
+            IsPaused = paused;
+            OnGamePause?.Invoke(paused);
+            return true;
+        }
 
         /// <summary>For the host: continue after a loss; does nothing while no round is lost.</summary>
         public bool ContinueGame()

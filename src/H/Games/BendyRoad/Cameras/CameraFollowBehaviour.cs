@@ -98,6 +98,7 @@ namespace H.Games.BendyRoad.Cameras
             if (cameraSettingIndex == cameraSettings.Count - 1)
             {
                 cameraSettingIndex = 0;
+                SetTransformRotation();
                 return;
             }
 
@@ -110,6 +111,7 @@ namespace H.Games.BendyRoad.Cameras
             if (cameraSettingIndex == 0)
             {
                 cameraSettingIndex = cameraSettings.Count - 1;
+                SetTransformRotation();
                 return;
             }
 

@@ -129,8 +129,8 @@ namespace H.Games.BendyRoad.Controllers
         private void OnStart()
         {
           
-            // Repeated starts do nothing. IsInGameplay is set only after the player and tutorial
-            // have been updated.
+            // Repeated starts do nothing. IsInGameplay is set only after the player has been
+            // updated; the tap that started the game already hid the start hint.
             if (IsInGameplay)
             {
                 return;
@@ -138,7 +138,6 @@ namespace H.Games.BendyRoad.Controllers
             
             Player.OnGameplayStart();
             CameraFollowBehaviour.Instance.SetTarget(Player.transform);
-            TutorialController.Instance.Hide(Vector3.zero);
             IsInGameplay = true;
         }
 
