@@ -135,8 +135,8 @@ namespace BendyRoad.Tests
             var rolls = Enumerable.Range(0, 500).ToList();
             Assert.DoesNotContain(rolls, _ => Mathematics.IsInPercentRange(0));
             Assert.All(rolls, _ => Assert.True(Mathematics.IsInPercentRange(100)));
-            int hits = rolls.Count(_ => Mathematics.IsInPercentRange(50));
-            Assert.InRange(hits, 200, 300);
+            int hits = rolls.Count(_ => Mathematics.IsInPercentRange(25));
+            Assert.InRange(hits, 75, 175);
         }
 
         [Fact]
