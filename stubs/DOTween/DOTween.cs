@@ -12,8 +12,8 @@ namespace DG.Tweening
 
     public enum Ease { Linear, OutQuad, InOutSine, Flash, OutBack, InBounce, OutCubic, InOutExpo }
     public enum LoopType { Restart, Yoyo }
-    public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum RotateMode { Fast, LocalAxisAdd }
+    public enum LogBehaviour { ErrorsOnly }
 
     /// <summary>Something that plays over time; made playing, stepped by DOTween every frame.</summary>
     public abstract class Tween
@@ -230,9 +230,6 @@ namespace DG.Tweening
             safeMode = useSafeMode;
             EnsureDriver();
         }
-
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-            => Value(null, getter, setter, endValue, duration, Lerp, (a, b) => a + b);
 
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
             => Value(null, getter, setter, endValue, duration, Lerp, (a, b) => a + b);

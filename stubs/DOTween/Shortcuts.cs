@@ -95,8 +95,8 @@ namespace DG.Tweening
         }
 
         /// <summary>
-        /// Fast: the shortest way to Euler(endValue). FastBeyond360 or relative: the Euler angles
-        /// are lerped, so a relative 360 spins once. LocalAxisAdd: start * Euler(endValue * eased).
+        /// Fast: the shortest way to Euler(endValue). Relative: the Euler angles are lerped, so a
+        /// relative 360 spins once. LocalAxisAdd: start * Euler(endValue * eased).
         /// </summary>
         private static Tweener Rotate(Transform transform, bool local, Vector3 endValue, float duration, RotateMode mode)
         {
