@@ -43,12 +43,9 @@ namespace UnityEngine.Playables
 
     public struct Playable
     {
-        internal PlayableBehaviour behaviour;
         internal int[] inputCount;
 
         public int GetInputCount() => inputCount == null ? 0 : inputCount[0];
-
-        public PlayableBehaviour GetBehaviour() => behaviour;
     }
 
     public struct ScriptPlayable<T> where T : PlayableBehaviour, new()
@@ -56,7 +53,7 @@ namespace UnityEngine.Playables
         private Playable playable;
 
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) =>
-            new ScriptPlayable<T> { playable = new Playable { behaviour = new T(), inputCount = new[] { inputCount } } };
+            new ScriptPlayable<T> { playable = new Playable { inputCount = new[] { inputCount } } };
 
         public void SetInputCount(int value) => playable.inputCount[0] = value;
 

@@ -15,7 +15,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public Font font { get; set; }
     }
 
     public class Image : MaskableGraphic { }
