@@ -272,6 +272,12 @@ namespace BendyRoad.Tests
             var gem = Object.FindObjectsOfType<Gem>().OrderBy(g => Mathf.Abs(Ahead(g))).First();
             var model = (Transform)GameScene.Get(gem, "gemTransform");
             Assert.False(model.gameObject.activeSelf);
+            // Touching the collected gem again pays nothing more.
+            gem.transform.position += Vector3.up * 100;
+            game.Step();
+            gem.transform.position = game.Player.transform.position;
+            game.Step();
+            Assert.Equal(1, HApi.Economy.SoftCurrency);
             game.Wait(0.7f);
             Assert.True(model.localScale.x < 0.9f);
             game.Wait(0.6f);
@@ -352,6 +358,15 @@ namespace BendyRoad.Tests
             Assert.Equal("Hit", Sfx);
             var source = Object.FindObjectsOfType<AudioSource>().First(s => !s.loop);
             Assert.InRange(source.pitch, 0.8f, 1.2f);
+
+            // Once the controller is gone, the end of gameplay no longer fades the music.
+            var music = Object.FindObjectsOfType<AudioSource>().First(s => s.loop);
+            Object.Destroy(game.Sound.gameObject);
+            game.Wait(1);
+            game.GameMaster.GameOver();
+            game.Wait(1);
+            Assert.True(music.isPlaying);
+            Assert.Equal(0.5f, music.volume, 2);
 
             Load(config => GameScene.Set(config, "sounds", false));
             game.Sound.PlaySound(SoundType.Jump);

@@ -36,7 +36,7 @@ namespace H.Games.BendyRoad.Player {
 		}
 
 		private void OnTriggerEnter(Collider other) {
-			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Player)) {
+			if (isActive && other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Player)) {
 				BendyRoadSingleton<SoundController>.Instance.PlaySound(SoundType.CollectGem);
 				PlayCollectAnimation();
 				HApi.Economy.AddSoftCurrency(1);

@@ -48,7 +48,7 @@ namespace H.Games.BendyRoad.Sound
             {
                 HApi.Gameplay.OnGamePause -= OnPause;
                 GameMaster.Instance.OnGameplayStart -= () => PlayMusic(gameplayMusicData);
-                GameMaster.Instance.OnGameplayEnd -= () => PlayMusic(menuMusicData);
+                GameMaster.Instance.OnGameplayEnd -= FadeOutMusic;
             }
         }
 
