@@ -192,7 +192,7 @@ namespace H.Games.BendyRoad.Cameras
                 camers[i].DOKill();
 
                 // SetUpdate(true) uses unscaled time, so the zoom also plays while timeScale is 0.
-                camers[i].DOOrthoSize(-0.75f, 0.5f).SetRelative().SetEase(Ease.OutCubic).SetUpdate(true);
+                camers[i].DOOrthoSize(-0.75f, time).SetRelative().SetEase(Ease.OutCubic).SetUpdate(true);
             }
         }
 
@@ -203,7 +203,7 @@ namespace H.Games.BendyRoad.Cameras
                 camers[i].DOKill();
 
                 // This sets an absolute size of 5 and does not depend on baseOrthographicSize.
-                camers[i].DOOrthoSize(5f, 0.5f).SetEase(Ease.InOutExpo).SetUpdate(true);
+                camers[i].DOOrthoSize(5f, time).SetEase(Ease.InOutExpo).SetUpdate(true);
             }
         }
     }

@@ -4,7 +4,7 @@ namespace H.Games.BendyRoad.Extensions
 {
 	public static class GameObjectExtensions
 	{
-		public static bool IsDestroyed(this object obj)
+		public static bool IsDestroyed(this Object obj)
 		{
 			return (obj == null && !ReferenceEquals(obj, null));
 		}

@@ -168,6 +168,7 @@ namespace H.Games.BendyRoad.Player {
 		private void StopTurningCoroutine() {
 			if (turnCoroutine != null) {
 				StopCoroutine(turnCoroutine);
+				isTurning = false;
 			}
 		}
 
@@ -264,6 +265,7 @@ namespace H.Games.BendyRoad.Player {
 			// With the collider off, no further triggers start moves or turns.
 			col.enabled = false;
 
+			StopTurningCoroutine();
 			transform.DOKill();
 		}
 
