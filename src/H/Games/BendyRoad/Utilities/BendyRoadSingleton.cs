@@ -13,25 +13,25 @@ namespace H.Games.BendyRoad.Utilities
         {
             get
             {
-                if (BendyRoadSingleton<T>.mInstance != null)
+                if (mInstance != null)
                 {
-                    return BendyRoadSingleton<T>.mInstance;
+                    return mInstance;
                 }
 
-                T[] componentsInChildren = FindObjectsOfType<T>();
-                if (componentsInChildren.Length == 0)
+                T[] instances = FindObjectsOfType<T>();
+                if (instances.Length == 0)
                 {
                     // Not cached, so every call searches the scene again until an instance exists.
-                    return (T)null;
+                    return null;
                 }
-                if (componentsInChildren.Length == 1)
+                if (instances.Length == 1)
                 {
-                    BendyRoadSingleton<T>.mInstance = componentsInChildren[0];
-                    return BendyRoadSingleton<T>.mInstance;
+                    mInstance = instances[0];
+                    return mInstance;
                 }
                 // With duplicates the first found is returned and an error is logged each call,
                 // without caching.
-                T result = componentsInChildren[0];
+                T result = instances[0];
                 Debug.LogError("More than 1 instance of singleton class: " + result.GetComponent<T>().GetType());
                 return result;
             }
