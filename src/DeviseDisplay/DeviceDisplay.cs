@@ -10,10 +10,8 @@ namespace DeviseDisplay
             get
             {
 
-                var scaleFactor = 1f;
                 // Reads DisplayMetricsAndroid.Density on every access; nothing is cached.
-                scaleFactor = DisplayMetricsAndroid.Density;
-                return scaleFactor;
+                return DisplayMetricsAndroid.Density;
             }
         }
     }

@@ -16,8 +16,7 @@ namespace H.Games.BendyRoad.Extensions
 
 			var cameraHeight = camera.orthographicSize * 2;
 
-			var bounds = new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
-			return bounds;
+			return new Bounds(camera.transform.position, new Vector3(cameraHeight * screenAspect, cameraHeight, 0));
 		}
 		#endregion
 	}

@@ -95,8 +95,8 @@ namespace H.Games.BendyRoad.Levels
 		public void SpawnPlatform(bool isStartup = false)
 		{
 			var newPlatform = BendyRoadSingleton<ObjectPool>.Instance.Spawn<Platforms.Stage>(stage.gameObject);
-			newPlatform.transform.position = nextSpawnTransform.transform.position;
-			newPlatform.transform.rotation = nextSpawnTransform.transform.rotation;
+			newPlatform.transform.position = nextSpawnTransform.position;
+			newPlatform.transform.rotation = nextSpawnTransform.rotation;
 
 			if (isStartup)
 			{

@@ -27,7 +27,7 @@ namespace H.Games.BendyRoad.Obstacles
 			defaultSize = boxCollider.size;
 
 			// Every axis is doubled, e.g. size (1, 1, 1) becomes (2, 2, 2).
-			bigSize = 2 * new Vector3(defaultSize.x, defaultSize.y, defaultSize.z);
+			bigSize = 2 * defaultSize;
 		}
 
 		private void OnEnable()

@@ -56,7 +56,7 @@ namespace H.Games.BendyRoad.Platforms {
 
 		private Transform PickAndSpawnElement(StageElement elements) {
 
-			StageElement spawnedElement = Instantiate(elements, nextSpawnTransform.transform.position, nextSpawnTransform.transform.rotation, transform);
+			StageElement spawnedElement = Instantiate(elements, nextSpawnTransform.position, nextSpawnTransform.rotation, transform);
 
 			// Waypoints are added in spawn order, which is the order the player walks through
 			// path.

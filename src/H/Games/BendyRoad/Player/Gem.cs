@@ -45,7 +45,7 @@ namespace H.Games.BendyRoad.Player {
 
 		private void PlayCollectAnimation() {
 			// Completes the float loops before the mesh is hidden.
-			gemTransform.transform.DOKill(true);
+			gemTransform.DOKill(true);
 
 			// hide gem and show particle
 			gemTransform.gameObject.Deactivate();
@@ -75,10 +75,10 @@ namespace H.Games.BendyRoad.Player {
 		}
 
 		private void PlayHideAnimation() {
-			gemTransform.transform.DOKill(true);
+			gemTransform.DOKill(true);
 
 			// The gem shrinks to zero over 1 s and only then goes back to the pool.
-			gemTransform.transform.DOScale(0, 1).SetEase(Ease.InBounce).OnComplete(
+			gemTransform.DOScale(0, 1).SetEase(Ease.InBounce).OnComplete(
 				() => Despawn()
 				);
 		}
@@ -105,7 +105,7 @@ namespace H.Games.BendyRoad.Player {
 		private void PlayShowAnimation() {
 			Sequence sequence = DOTween.Sequence();
 
-			sequence.Append(gemTransform.transform.DOScale(1, 1).SetEase(Ease.OutBack));
+			sequence.Append(gemTransform.DOScale(1, 1).SetEase(Ease.OutBack));
 			// The float loops start only after the scale-in ends.
 			sequence.OnComplete(Float);
 		}
@@ -114,10 +114,10 @@ namespace H.Games.BendyRoad.Player {
 		/// Reset the gem to the default state
 		/// </summary>
 		private void ResetGem() {
-			gemTransform.transform.DOKill(true);
+			gemTransform.DOKill(true);
 			gemTransform.gameObject.Activate();
 
-			gemTransform.transform.localPosition = Vector3.zero;
+			gemTransform.localPosition = Vector3.zero;
 			// Scale starts at zero so the show tween grows it from 0 to 1.
 			gemTransform.localScale = Vector3.zero;
 		}

@@ -124,7 +124,7 @@ namespace H.Games.BendyRoad.Player {
 			// pass platform
 			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Platform)) {
 				// Objects on the platform layer are expected to carry a PlatformElement.
-				PlatformElement platform = other.gameObject.transform.GetComponent<PlatformElement>();
+				PlatformElement platform = other.GetComponent<PlatformElement>();
 
 				platform.SpawnObsacles();
 
@@ -136,7 +136,7 @@ namespace H.Games.BendyRoad.Player {
 
 			// pass turn
 			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Turn)) {
-				TurnElement turn = other.gameObject.transform.GetComponent<TurnElement>();
+				TurnElement turn = other.GetComponent<TurnElement>();
 
 				// stop move coroutine
 				OnWaypointReached();

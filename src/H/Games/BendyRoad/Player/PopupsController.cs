@@ -67,7 +67,7 @@ namespace H.Games.BendyRoad.Player
             // scale.
             yield return new WaitForSecondsRealtime(1f);
 
-            BendyRoadSingleton<ObjectPool>.Instance.Despawn(textObject.gameObject);
+            BendyRoadSingleton<ObjectPool>.Instance.Despawn(textObject);
         }
 
         /// <summary>

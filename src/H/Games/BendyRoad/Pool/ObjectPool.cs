@@ -61,17 +61,16 @@ namespace H.Games.BendyRoad.Pool
 
 		public void Despawn(GameObject target)
 		{
-			var obj = target;
 			// Keyed by the current name, so a renamed instance is never handed back by Spawn.
-			var key = obj.name;
+			var key = target.name;
 
 			if (!despawnedObjects.ContainsKey(key))
 			{
 				despawnedObjects.Add(key, new Queue<GameObject>());
 			}
 			
-			despawnedObjects[key].Enqueue(obj);
-			obj.SetActive(false);
+			despawnedObjects[key].Enqueue(target);
+			target.SetActive(false);
 		}
 
 		private string GetPrefabKey(GameObject prefab)
