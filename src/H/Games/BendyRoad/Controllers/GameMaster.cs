@@ -90,7 +90,7 @@ namespace H.Games.BendyRoad.Controllers
             PrepareGame();
         }
 
-        private void StartGame(Vector3 obj)
+        private void StartGame(Vector3 tapPosition)
         {
             if (!IsInGameplay)
             {

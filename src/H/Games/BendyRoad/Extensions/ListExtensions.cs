@@ -128,13 +128,13 @@ namespace H.Games.BendyRoad.Extensions
 		/// <summary>
 		/// E.g. items 1 and 2 render as "[ 1, 2 ]"; an empty list as "[]", null as "null".
 		/// </summary>
-		public static string ToStringFull<T>(this List<T> predicate)
+		public static string ToStringFull<T>(this List<T> collection)
 		{
-			if (predicate == null)
+			if (collection == null)
 			{
 				return "null";
 			}
-			if (predicate.Count <= 0)
+			if (collection.Count <= 0)
 			{
 				return "[]";
 			}
@@ -142,12 +142,12 @@ namespace H.Games.BendyRoad.Extensions
 			list.Append("[ ");
 
 			// Stops before the last item so no trailing separator is written.
-			for (int i = 0; i < predicate.Count - 1; i++)
+			for (int i = 0; i < collection.Count - 1; i++)
 			{
-				list.Append(predicate[i]);
+				list.Append(collection[i]);
 				list.Append(", ");
 			}
-			list.Append(predicate[predicate.Count - 1]);
+			list.Append(collection[collection.Count - 1]);
 
 			list.Append(" ]");
 

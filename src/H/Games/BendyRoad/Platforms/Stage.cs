@@ -47,16 +47,16 @@ namespace H.Games.BendyRoad.Platforms {
 			GeneratePlatform(nextIndex);
 		}
 		private void GeneratePlatform(int index) {
-			List<StageElement> stageElement = stageElements[index].presets;
+			List<StageElement> elements = stageElements[index].presets;
 
-			for (int i = 0; i < stageElement.Count; i++) {
-				nextSpawnTransform = PickAndSpawnElement(stageElement[i]);
+			for (int i = 0; i < elements.Count; i++) {
+				nextSpawnTransform = PickAndSpawnElement(elements[i]);
 			}
 		}
 
-		private Transform PickAndSpawnElement(StageElement elements) {
+		private Transform PickAndSpawnElement(StageElement element) {
 
-			StageElement spawnedElement = Instantiate(elements, nextSpawnTransform.position, nextSpawnTransform.rotation, transform);
+			StageElement spawnedElement = Instantiate(element, nextSpawnTransform.position, nextSpawnTransform.rotation, transform);
 
 			// Waypoints are added in spawn order, which is the order the player walks through
 			// path.

@@ -152,7 +152,7 @@ namespace H.Games.BendyRoad.Player {
 			HFramework.API.HApi.Economy.OnCustomizationItemActivated -= SetBallSkin;
 		}
 
-		private void Jump(Vector3 obj) {
+		private void Jump(Vector3 tapPosition) {
 			// The first tap after a continue only resumes movement and does not jump.
 			if (BendyRoadSingleton<GameMaster>.Instance.IsContinue) {
 				GameMaster.Player.ResumeMove();

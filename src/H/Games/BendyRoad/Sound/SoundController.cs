@@ -117,11 +117,11 @@ namespace H.Games.BendyRoad.Sound
             var sound = sounds.Find(x => x.Type == type);
             // A type with no entry in the list plays nothing and logs nothing.
             if (sound == null) return;
-            var musicClip = sound.GetNextClip();
+            var soundClip = sound.GetNextClip();
 
-            var clip = HApi.Gameplay.PlaySfx(musicClip);
-            clip.volume = sound.Volume;
-            clip.pitch = sound.RandomizedPitch;
+            var source = HApi.Gameplay.PlaySfx(soundClip);
+            source.volume = sound.Volume;
+            source.pitch = sound.RandomizedPitch;
         }
     }
 }

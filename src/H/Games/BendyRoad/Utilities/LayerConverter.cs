@@ -10,26 +10,26 @@ namespace H.Games.BendyRoad.Utilities
     /// </summary>
     public static class LayerConverter
     {
-        private static Dictionary<LayerType, int> layerMasks;
+        private static Dictionary<LayerType, int> layerIds;
         
         /// <summary>
         /// Built lazily on first lookup; each enum name must match a layer name in the project.
         /// </summary>
-        private static void InitializeLayerMasks()
+        private static void InitializeLayerIds()
         {
-            layerMasks = new Dictionary<LayerType, int>();
+            layerIds = new Dictionary<LayerType, int>();
             foreach (var value in Enum.GetValues(typeof(LayerType)))
             {
-                layerMasks.Add((LayerType)value, LayerMask.NameToLayer(value.ToString()));
+                layerIds.Add((LayerType)value, LayerMask.NameToLayer(value.ToString()));
             }
         }
         
         public static int GetLayerId(LayerType type)
         {
-            if (layerMasks == null)
-                InitializeLayerMasks();
+            if (layerIds == null)
+                InitializeLayerIds();
 
-            return layerMasks[type];
+            return layerIds[type];
         }
 
         public static int GetLayerMask(LayerType type)
