@@ -39,7 +39,7 @@ namespace H.Games.BendyRoad.Effects
 
 		private void Hide()
 		{
-			BendyRoadSingleton<ObjectPool>.Instance.Despawn(gameObject);
+			ObjectPool.Instance.Despawn(gameObject);
 		}
 		#endregion
 	}

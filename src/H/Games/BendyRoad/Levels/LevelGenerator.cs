@@ -94,7 +94,7 @@ namespace H.Games.BendyRoad.Levels
 
 		public void SpawnPlatform(bool isStartup = false)
 		{
-			var newPlatform = BendyRoadSingleton<ObjectPool>.Instance.Spawn<Platforms.Stage>(stage.gameObject);
+			var newPlatform = ObjectPool.Instance.Spawn<Platforms.Stage>(stage.gameObject);
 			newPlatform.transform.position = nextSpawnTransform.position;
 			newPlatform.transform.rotation = nextSpawnTransform.rotation;
 
@@ -245,7 +245,7 @@ namespace H.Games.BendyRoad.Levels
 		public GameObject SpawnGem()
 		{
 			// The gem is returned unpositioned; the caller places it.
-			return BendyRoadSingleton<ObjectPool>.Instance.Spawn<GameObject>(gemPrefab.gameObject);
+			return ObjectPool.Instance.Spawn<GameObject>(gemPrefab.gameObject);
 		}
 		#endregion
 	}

@@ -97,7 +97,7 @@ namespace H.Games.BendyRoad.Obstacles
 			// wait applies when the obstacle was only passed.
 			yield return new WaitForSeconds(destroyParticle.main.startLifetimeMultiplier);
 
-			BendyRoadSingleton<ObjectPool>.Instance.Despawn(gameObject);
+			ObjectPool.Instance.Despawn(gameObject);
 		}
 	}
 	#endregion

@@ -92,7 +92,7 @@ namespace H.Games.BendyRoad.Platforms {
 				if (GameMaster.LevelGenerator.ShouldSpawnGem()) {
 					obstacle = GameMaster.LevelGenerator.SpawnGem();
 				} else {
-					obstacle = BendyRoadSingleton<ObjectPool>.Instance.Spawn(GameMaster.LevelGenerator.PickRandomObstacle(randomize));
+					obstacle = ObjectPool.Instance.Spawn(GameMaster.LevelGenerator.PickRandomObstacle(randomize));
 				}
 
 				obstacle.transform.parent = transform;
@@ -118,7 +118,7 @@ namespace H.Games.BendyRoad.Platforms {
 		private List<int> PickSpawningPoint() {
 
 			// randomizer does not give a lot of space at start and increases spawning in gameplay
-			int amountToPick = UnityEngine.Random.Range(2, BendyRoadSingleton<GameMaster>.Instance.IsInGameplay ? obstacleSpawningPoints.Count : MAX_STARTUP);
+			int amountToPick = UnityEngine.Random.Range(2, GameMaster.Instance.IsInGameplay ? obstacleSpawningPoints.Count : MAX_STARTUP);
 
 			var random = new System.Random();
 

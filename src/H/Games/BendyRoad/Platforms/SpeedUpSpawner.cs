@@ -32,7 +32,7 @@ namespace H.Games.BendyRoad.Platforms {
 		private void TrySpawnSpeedUp() {
 			// Spawns nothing when the roll fails.
 			if (Mathematics.IsInPercentRange(GameMaster.Difficulty.SpeedUpPowerupChance)) {
-				speedUp = BendyRoadSingleton<ObjectPool>.Instance.Spawn(speedUpPrefab);
+				speedUp = ObjectPool.Instance.Spawn(speedUpPrefab);
 				speedUp.transform.parent = spawningPoint;
 				speedUp.transform.localPosition = Vector3.zero;
 			}

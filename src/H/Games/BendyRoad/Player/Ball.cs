@@ -47,10 +47,10 @@ namespace H.Games.BendyRoad.Player {
 		private void Awake() {
 			// All handlers are hooked in Awake. meshRenderer must be fetched before SetSkin runs
 			// below.
-			BendyRoadSingleton<InputController>.Instance.OnTap += Jump;
+			InputController.Instance.OnTap += Jump;
 			GameMaster.Player.OnSpeedUp += RotateBall;
-			BendyRoadSingleton<GameMaster>.Instance.OnContinue += ShowBall;
-			BendyRoadSingleton<GameMaster>.Instance.Kill += StopRotate;
+			GameMaster.Instance.OnContinue += ShowBall;
+			GameMaster.Instance.Kill += StopRotate;
 			HApi.Economy.OnCustomizationItemActivated += SetBallSkin;
 
 			jumpingBall.OnCollision += OnBallColision;
@@ -115,7 +115,7 @@ namespace H.Games.BendyRoad.Player {
 
 		private void OnBallColision(Collider other) {
 			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Obstacle)) {
-				BendyRoadSingleton<SoundController>.Instance.PlaySound(SoundType.Hit);
+				SoundController.Instance.PlaySound(SoundType.Hit);
 
 				// The hit sound always plays. Game over only happens when neither immortality flag
 				// is set.
@@ -123,12 +123,12 @@ namespace H.Games.BendyRoad.Player {
 					meshRenderer.enabled = false;
 					shadow.gameObject.Deactivate();
 
-					BendyRoadSingleton<GameMaster>.Instance.GameOver();
+					GameMaster.Instance.GameOver();
 				}
 			}
 
-			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Score) && BendyRoadSingleton<GameMaster>.Instance.IsInGameplay) {
-				BendyRoadSingleton<GameMaster>.Instance.Score(1);
+			if (other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Score) && GameMaster.Instance.IsInGameplay) {
+				GameMaster.Instance.Score(1);
 			}
 		}
 
@@ -136,12 +136,12 @@ namespace H.Games.BendyRoad.Player {
 		/// Each source is checked for null before unsubscribing.
 		/// </summary>
 		private void OnDestroy() {
-			if (BendyRoadSingleton<InputController>.Instance != null) {
-				BendyRoadSingleton<InputController>.Instance.OnTap -= Jump;
+			if (InputController.Instance != null) {
+				InputController.Instance.OnTap -= Jump;
 			}
 
-			if (BendyRoadSingleton<GameMaster>.Instance != null) {
-				BendyRoadSingleton<GameMaster>.Instance.Kill -= StopRotate;
+			if (GameMaster.Instance != null) {
+				GameMaster.Instance.Kill -= StopRotate;
 				GameMaster.Player.OnSpeedUp -= RotateBall;
 			}
 
@@ -154,9 +154,9 @@ namespace H.Games.BendyRoad.Player {
 
 		private void Jump(Vector3 tapPosition) {
 			// The first tap after a continue only resumes movement and does not jump.
-			if (BendyRoadSingleton<GameMaster>.Instance.IsContinue) {
+			if (GameMaster.Instance.IsContinue) {
 				GameMaster.Player.ResumeMove();
-				BendyRoadSingleton<GameMaster>.Instance.IsContinue = false;
+				GameMaster.Instance.IsContinue = false;
 				return;
 			}
 
@@ -173,7 +173,7 @@ namespace H.Games.BendyRoad.Player {
 			}
 
 			// ignore jump on game over
-			if (!BendyRoadSingleton<GameMaster>.Instance.IsInGameplay || jump) {
+			if (!GameMaster.Instance.IsInGameplay || jump) {
 				return;
 			}
 
@@ -194,7 +194,7 @@ namespace H.Games.BendyRoad.Player {
 			// kill above.
 			sequence.OnComplete(() => jump = false);
 
-			BendyRoadSingleton<SoundController>.Instance.PlaySound(SoundType.Jump);
+			SoundController.Instance.PlaySound(SoundType.Jump);
 		}
 	}
 

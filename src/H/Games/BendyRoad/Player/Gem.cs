@@ -37,7 +37,7 @@ namespace H.Games.BendyRoad.Player {
 
 		private void OnTriggerEnter(Collider other) {
 			if (isActive && other.gameObject.layer == LayerConverter.GetLayerId(LayerType.Player)) {
-				BendyRoadSingleton<SoundController>.Instance.PlaySound(SoundType.CollectGem);
+				SoundController.Instance.PlaySound(SoundType.CollectGem);
 				PlayCollectAnimation();
 				HApi.Economy.AddSoftCurrency(1);
 			}
@@ -88,7 +88,7 @@ namespace H.Games.BendyRoad.Player {
 		/// Despawn object via object pool
 		/// </summary>
 		private void Despawn() {
-			BendyRoadSingleton<ObjectPool>.Instance.Despawn(gameObject);
+			ObjectPool.Instance.Despawn(gameObject);
 		}
 
 		/// <summary>

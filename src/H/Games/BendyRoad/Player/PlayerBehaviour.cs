@@ -74,14 +74,14 @@ namespace H.Games.BendyRoad.Player {
 			col.enabled = false;
 			speed = GameMaster.Difficulty.MinSpeed;
 
-			BendyRoadSingleton<GameMaster>.Instance.Kill += Kill;
-			BendyRoadSingleton<GameMaster>.Instance.OnContinue += Spawn;
+			GameMaster.Instance.Kill += Kill;
+			GameMaster.Instance.OnContinue += Spawn;
 		}
 
 		private void Update() {
 
-			if (BendyRoadSingleton<GameMaster>.Instance.IsInGameplay
-				&& !BendyRoadSingleton<GameMaster>.Instance.IsPaused) {
+			if (GameMaster.Instance.IsInGameplay
+				&& !GameMaster.Instance.IsPaused) {
 
 				// control player rotate
 				// used to manage player rotation in case when player collider throw collide with something
@@ -94,9 +94,9 @@ namespace H.Games.BendyRoad.Player {
 		}
 
 		private void OnDestroy() {
-			if (BendyRoadSingleton<GameMaster>.Instance != null) {
-				BendyRoadSingleton<GameMaster>.Instance.Kill -= Kill;
-				BendyRoadSingleton<GameMaster>.Instance.OnContinue -= Spawn;
+			if (GameMaster.Instance != null) {
+				GameMaster.Instance.Kill -= Kill;
+				GameMaster.Instance.OnContinue -= Spawn;
 			}
 		}
 

@@ -29,25 +29,25 @@ namespace H.Games.BendyRoad.Player
         private void OnEnable()
         {
             highScore.gameObject.Deactivate();
-            BendyRoadSingleton<InputController>.Instance.OnTap += ShowTapMarker;
+            InputController.Instance.OnTap += ShowTapMarker;
         }
 
         private void OnDisable()
         {
-            BendyRoadSingleton<InputController>.Instance.OnTap -= ShowTapMarker; 
+            InputController.Instance.OnTap -= ShowTapMarker; 
         }
 
         public void ShowTapMarker(Vector3 position)
         {
             // The pooled marker is only repositioned, so any per-spawn reset has to come from its
             // IPoolObject.Refresh.
-            var tapMarker = BendyRoadSingleton<ObjectPool>.Instance.Spawn<TapEffect>(tapEffect.gameObject);
+            var tapMarker = ObjectPool.Instance.Spawn<TapEffect>(tapEffect.gameObject);
             tapMarker.transform.position = position;
         }
 
         public void ShowText(string text, int fontSize, Vector3 position, Color color)
         {
-            var textPopup = BendyRoadSingleton<ObjectPool>.Instance.Spawn<Text>(textLabel.gameObject);
+            var textPopup = ObjectPool.Instance.Spawn<Text>(textLabel.gameObject);
             // Pooled labels are reparented under this controller so anchoredPosition is measured
             // in its rect.
             textPopup.transform.SetParent(transform);
@@ -67,7 +67,7 @@ namespace H.Games.BendyRoad.Player
             // scale.
             yield return new WaitForSecondsRealtime(1f);
 
-            BendyRoadSingleton<ObjectPool>.Instance.Despawn(textObject);
+            ObjectPool.Instance.Despawn(textObject);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace H.Games.BendyRoad.Player
         {
             highScore.gameObject.Activate();
 
-            BendyRoadSingleton<SoundController>.Instance.PlaySound(SoundType.HighScore);
+            SoundController.Instance.PlaySound(SoundType.HighScore);
         }
     }
 }

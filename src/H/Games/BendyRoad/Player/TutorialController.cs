@@ -26,7 +26,7 @@ namespace H.Games.BendyRoad.Player
         /// </summary>
         private void Awake()
         {
-            BendyRoadSingleton<InputController>.Instance.OnTap += Hide;
+            InputController.Instance.OnTap += Hide;
             HApi.Gameplay.OnGameContinue += ShowTapTutorial;
             tutorialMarker.gameObject.Deactivate();
             ShowTapTutorial();
@@ -50,9 +50,9 @@ namespace H.Games.BendyRoad.Player
         private void OnDestroy()
         {
             // Checked because the input singleton can already be gone when this is destroyed.
-            if (BendyRoadSingleton<InputController>.Instance != null)
+            if (InputController.Instance != null)
             {
-                BendyRoadSingleton<InputController>.Instance.OnTap -= Hide;
+                InputController.Instance.OnTap -= Hide;
             }
             HApi.Gameplay.OnGameContinue -= ShowTapTutorial;
         }
