@@ -53,6 +53,6 @@ namespace H.Games.BendyRoad.Effects
 				}
 			}
 		}
+		#endregion
 	}
-	#endregion
 }

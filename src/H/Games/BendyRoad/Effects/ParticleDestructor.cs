@@ -54,6 +54,6 @@ namespace H.Games.BendyRoad.Effects
 				}
 			}
 		}
+		#endregion
 	}
-	#endregion
 }

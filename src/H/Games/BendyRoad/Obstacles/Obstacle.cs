@@ -51,6 +51,6 @@ namespace H.Games.BendyRoad.Obstacles
 				OnPlayerEnter?.Invoke();
 			}
 		}
+		#endregion
 	}
-	#endregion
 }

@@ -99,6 +99,6 @@ namespace H.Games.BendyRoad.Obstacles
 
 			ObjectPool.Instance.Despawn(gameObject);
 		}
+		#endregion
 	}
-	#endregion
 }

@@ -21,6 +21,6 @@ namespace H.Games.BendyRoad.Obstacles
 				OnTrigger?.Invoke(other);
 			}
 		}
+		#endregion
 	}
-	#endregion
 }

@@ -62,7 +62,7 @@ namespace H.Games.BendyRoad.Player {
 			SetSkin(HApi.Economy.GetActiveCustomizationItemID("Balls"));
 		}
 
-		private void SetBallSkin(HFramework.API.CustomizationID id) {
+		private void SetBallSkin(CustomizationID id) {
 			SetSkin(id.itemID);
 		}
 
@@ -149,7 +149,7 @@ namespace H.Games.BendyRoad.Player {
 				jumpingBall.OnCollision -= OnBallColision;
 			}
 
-			HFramework.API.HApi.Economy.OnCustomizationItemActivated -= SetBallSkin;
+			HApi.Economy.OnCustomizationItemActivated -= SetBallSkin;
 		}
 
 		private void Jump(Vector3 tapPosition) {
