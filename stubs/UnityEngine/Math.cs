@@ -57,16 +57,6 @@ namespace UnityEngine
                     default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
                 }
             }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
         }
 
         public float sqrMagnitude => x * x + y * y + z * z;
@@ -433,29 +423,20 @@ namespace UnityEngine
 
     public struct Rect
     {
-        private float xMinValue;
-        private float yMinValue;
-        private float widthValue;
-        private float heightValue;
-
         public Rect(float x, float y, float width, float height)
         {
-            xMinValue = x;
-            yMinValue = y;
-            widthValue = width;
-            heightValue = height;
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
         }
 
-        public float x { get => xMinValue; set => xMinValue = value; }
-        public float y { get => yMinValue; set => yMinValue = value; }
-        public float width { get => widthValue; set => widthValue = value; }
-        public float height { get => heightValue; set => heightValue = value; }
-
-        // Setting a min edge keeps the max edge where it is, as in Unity.
-        public float xMin { get => xMinValue; set { float oldMax = xMax; xMinValue = value; widthValue = oldMax - value; } }
-        public float yMin { get => yMinValue; set { float oldMax = yMax; yMinValue = value; heightValue = oldMax - value; } }
-        public float xMax { get => xMinValue + widthValue; set => widthValue = value - xMinValue; }
-        public float yMax { get => yMinValue + heightValue; set => heightValue = value - yMinValue; }
+        public float x { get; }
+        public float y { get; }
+        public float width { get; }
+        public float height { get; }
+        public float xMin => x;
+        public float yMin => y;
     }
 
     public struct Bounds
@@ -469,9 +450,9 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
-        public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -528,17 +509,14 @@ namespace UnityEngine
 
     public struct Ray
     {
-        private Vector3 originValue;
-        private Vector3 directionValue;
-
         public Ray(Vector3 origin, Vector3 direction)
         {
-            originValue = origin;
-            directionValue = direction.normalized;
+            this.origin = origin;
+            this.direction = direction.normalized;
         }
 
-        public Vector3 origin { get => originValue; set => originValue = value; }
-        public Vector3 direction { get => directionValue; set => directionValue = value.normalized; }
+        public Vector3 origin { get; }
+        public Vector3 direction { get; }
     }
 
     public static class Random

@@ -43,9 +43,9 @@ namespace UnityEngine.Playables
 
     public struct Playable
     {
-        internal int[] inputCount;
+        internal int inputCount;
 
-        public int GetInputCount() => inputCount == null ? 0 : inputCount[0];
+        public int GetInputCount() => inputCount;
     }
 
     public struct ScriptPlayable<T> where T : PlayableBehaviour, new()
@@ -53,9 +53,9 @@ namespace UnityEngine.Playables
         private Playable playable;
 
         public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) =>
-            new ScriptPlayable<T> { playable = new Playable { inputCount = new[] { inputCount } } };
+            new ScriptPlayable<T> { playable = new Playable { inputCount = inputCount } };
 
-        public void SetInputCount(int value) => playable.inputCount[0] = value;
+        public void SetInputCount(int value) => playable.inputCount = value;
 
         public static implicit operator Playable(ScriptPlayable<T> scriptPlayable) => scriptPlayable.playable;
     }
