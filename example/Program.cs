@@ -160,8 +160,9 @@ namespace BendyRoad.Example
         {
             public UnityEngine.Object GetReferenceValue(string id, out bool idValid)
             {
-                idValid = id != null && TryGetValue(id, out var value);
-                return idValid ? this[id] : null;
+                UnityEngine.Object value = null;
+                idValid = id != null && TryGetValue(id, out value);
+                return value;
             }
         }
     }
